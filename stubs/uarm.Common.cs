@@ -8,6 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using kbr.Logs;
 using kbr.Tools;
@@ -75,9 +76,13 @@ namespace uarm.Common.UI
 
     public static class AboutBox
     {
+        /// <summary>
+        /// Shows the version of the program that calls it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Execute()
         {
-            MessageBox.Show(uarmRes.Product + Environment.NewLine + "Версия " + Assembly.GetEntryAssembly().GetName().Version, "О программе", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show(uarmRes.Product + Environment.NewLine + "Версия " + Assembly.GetCallingAssembly().GetName().Version, "О программе", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
 }

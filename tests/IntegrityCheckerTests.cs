@@ -70,8 +70,8 @@ namespace uarm.Oper.Tests
         {
             using (var form = OperFormTests.ShowForm())
             {
-                var points = UarmCfg.GatePrmList();
-                points.ForEach(point => point.pointInterface.SndActive = false);
+                var sendingPoints = UarmCfg.GatePrmList().Where(point => point.pointInterface.SndActive).ToList();
+                sendingPoints.ForEach(point => point.pointInterface.SndActive = false);
                 try
                 {
                     var error = Assert.Throws<IntegrityCheckerException>(() => new IntegrityChecker().sendEd997(new IntegrityCheckingResult(Ed997Enveloper.EventCode.NotBroken)));
@@ -83,7 +83,7 @@ namespace uarm.Oper.Tests
                 }
                 finally
                 {
-                    points.ForEach(point => point.pointInterface.SndActive = true);
+                    sendingPoints.ForEach(point => point.pointInterface.SndActive = true);
                 }
                 form.Close();
             }

@@ -27,12 +27,34 @@ namespace uarm.Oper.Tests
             return (T)typeof(OperForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
+        /// <summary>
+        /// Runs open, which shows a modal box, and presses that box's button named answer.
+        /// </summary>
+        internal static Form Answer(string answer, Action open)
+        {
+            Form box = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    box = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
+                    if (box == null) return;
+                    timer.Stop();
+                    box.Controls.OfType<Button>().Single(button => button.Text == answer).PerformClick();
+                };
+                timer.Start();
+                open();
+            }
+            return box;
+        }
+
         [Fact]
         public void LoadPlacesFormAndListsEveryPoint()
         {
             uarmUsr.Options.Set("Oper", "FormPosition", "120,130, 520, 410");
             using (var form = ShowForm())
             {
+                Assert.True(form.Visible);
                 Assert.Equal("КБР-Н. Оператор", form.Text);
                 Assert.Equal(new System.Drawing.Rectangle(120, 130, 520, 410), form.Bounds);
                 string sndDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FS1");
@@ -114,6 +136,50 @@ namespace uarm.Oper.Tests
                 form.Close();
             }
             Assert.False(GateMonitorForm.IsInited);
+        }
+    
+        [Fact]
+        public void LoadClosesFormWhenGateFailsToStart()
+        {
+            var activePoints = UarmCfg.GatePrmList().Where(point => point.active).ToList();
+            activePoints.ForEach(point => point.active = false);
+            try
+            {
+                var form = new OperForm();
+                Assert.Equal("Шлюз", Answer("OK", form.Show).Text);
+                Assert.True(form.IsDisposed);
+            }
+            finally
+            {
+                activePoints.ForEach(point => point.active = true);
+            }
+        }
+
+        [Fact]
+        public void RestartAsksAndRestartsOnYes()
+        {
+            using (var form = ShowForm())
+            {
+                var bRestart = Member<Button>(form, "bRestart");
+                string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log");
+                int lines = File.ReadAllLines(log).Length;
+                Assert.Equal("No", Answer("No", bRestart.PerformClick).ActiveControl.Text);
+                Assert.Equal(lines, File.ReadAllLines(log).Length);
+                Answer("Yes", bRestart.PerformClick);
+                Assert.EndsWith("Шлюз запущен", File.ReadAllLines(log).Last());
+                Assert.Equal(lines + 2, File.ReadAllLines(log).Length);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void AboutButtonShowsAboutBox()
+        {
+            using (var form = ShowForm())
+            {
+                Assert.Equal("О программе", Answer("OK", Member<Button>(form, "bAbout").PerformClick).Text);
+                form.Close();
+            }
         }
     }
 }
