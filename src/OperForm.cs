@@ -116,9 +116,12 @@ namespace uarm.Oper
             tbGatePrm.Text = gateParametersString.ToString();
 
             // The || short-circuits, so a failed Init skips Start, and either failure closes the
-            // form.
+            // form and skips the rest of loading.
             if (!UarmGate.Init(this) || !UarmGate.Start(this))
+            {
                 Close();
+                return;
+            }
 
             // Reopens the windows recorded by the last FormClosing. bGate_Click toggles, so it
             // opens the monitor only when it is not already open.
@@ -325,11 +328,12 @@ namespace uarm.Oper
 
         private void WaitBoxTick(object state)
         {
-            // Runs on a thread-pool thread, so the wait box is stepped through Invoke on the UI
-            // thread. Once shutdown has finished, no further step is requested.
+            // Runs on a thread-pool thread. The wait box runs on its own thread, so it is stepped
+            // directly, not through the UI thread that UarmGate.Done keeps busy. Once shutdown has
+            // finished, no further step is requested.
             if (!_isFormClosed)
             {
-                Invoke(new MethodInvoker(WaitBox.Step));
+                WaitBox.Step();
             }
         }
 

@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Windows.Forms;
 using kbr.Logs;
 using kbr.Tools;
@@ -23,19 +24,31 @@ namespace uarm.Common
 
 namespace uarm.Common.UI
 {
+    /// <summary>
+    /// Runs on its own thread, so it repaints and can be stepped from any thread while its
+    /// caller's thread is busy.
+    /// </summary>
     public static class WaitBox
     {
+        private static readonly object sync = new object();
         private static Form form;
         private static ProgressBar bar;
 
         public static void Show(string text, int steps)
         {
-            form = new Form { Text = uarmRes.Product, ControlBox = false, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, Size = new Size(300, 100) };
-            bar = new ProgressBar { Dock = DockStyle.Bottom, Maximum = steps, Step = 1 };
-            form.Controls.Add(new Label { Text = text, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
-            form.Controls.Add(bar);
-            form.Show();
-            form.Refresh();
+            var shown = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                var box = new Form { Text = uarmRes.Product, ControlBox = false, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, Size = new Size(300, 100) };
+                bar = new ProgressBar { Dock = DockStyle.Bottom, Maximum = steps, Step = 1 };
+                box.Controls.Add(new Label { Text = text, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
+                box.Controls.Add(bar);
+                box.Shown += (sender, e) => { form = box; shown.Set(); };
+                Application.Run(box);
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            shown.Wait();
         }
 
         /// <summary>
@@ -43,14 +56,17 @@ namespace uarm.Common.UI
         /// </summary>
         public static void Step()
         {
-            bar?.PerformStep();
+            lock (sync) form?.BeginInvoke(new MethodInvoker(bar.PerformStep));
         }
 
         public static void Close()
         {
-            form?.Close();
-            form = null;
-            bar = null;
+            lock (sync)
+            {
+                form?.BeginInvoke(new MethodInvoker(form.Close));
+                form = null;
+                bar = null;
+            }
         }
     }
 

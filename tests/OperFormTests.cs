@@ -143,11 +143,16 @@ namespace uarm.Oper.Tests
         {
             var activePoints = UarmCfg.GatePrmList().Where(point => point.active).ToList();
             activePoints.ForEach(point => point.active = false);
+            uarmUsr.Options.Set("Oper", "LogVisible", "1");
+            uarmUsr.Options.Set("Oper", "GateVisible", "1");
             try
             {
                 var form = new OperForm();
                 Assert.Equal("Шлюз", Answer("OK", form.Show).Text);
                 Assert.True(form.IsDisposed);
+                Assert.False(LogFormRev3.IsInited);
+                Assert.False(GateMonitorForm.IsInited);
+                Assert.False(Member<Timer>(form, "t1").Enabled);
             }
             finally
             {
